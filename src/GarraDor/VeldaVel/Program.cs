@@ -112,22 +112,25 @@ namespace GarraDor.VeldaVel
 
                 // Failures, including a name clash when two files share the same timestamp, are
                 // collected per file so the remaining files still get processed.
+                // MoveTo points info at the new path, so the source's full name is kept first.
+                string source = info.FullName;
+
                 try
                 {
                     if (copy)
                     {
                         // Passing false means an existing target is never overwritten; the clash
                         // lands in the catch block instead.
-                        info.CopyTo(info.DirectoryName + "\\" + newName, false);
+                        info.CopyTo(Path.Combine(info.DirectoryName, newName), false);
                     }
                     else
                     {
                         // MoveTo also fails when the target exists, so renames never replace
                         // another file either.
-                        info.MoveTo(info.DirectoryName + "\\" + newName);
+                        info.MoveTo(Path.Combine(info.DirectoryName, newName));
                     }
 
-                    Console.WriteLine(info.FullName + " successfully" + output + newName);
+                    Console.WriteLine(source + " successfully" + output + newName);
                 }
                 catch (Exception ex)
                 {
