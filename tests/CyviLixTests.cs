@@ -32,8 +32,9 @@ namespace Tests
         }
 
         [Fact]
-        public void MeasuresAndSortsTheTree()
+        public void MeasuresAndSortsTheTreeWithoutFollowingLinks()
         {
+            Directory.CreateSymbolicLink(Path.Combine(this.root, "sub", "up"), this.root);
             GarreTec tree = new GarreTec(this.root);
 
             Assert.Equal(31, tree.Size);

@@ -130,6 +130,12 @@ namespace Syvabex.CyviLix.IO
 			this.children.Add(this);
 
         	foreach(DirectoryInfo directoryInfo in this.directoryInfo.GetDirectories()) {
+        		// A linked folder is not descended into: one that links to an ancestor would repeat
+        		// the tree without end.
+        		if(directoryInfo.LinkTarget != null) {
+        			continue;
+        		}
+
         		// Each subdirectory's Children is already flattened, so the list is the full
         		// subtree, not just direct children.
         		this.children.AddRange(new GarreTec(directoryInfo).Children);
