@@ -75,10 +75,8 @@ namespace Syvabex.CyviLix.IO
         private static bool AllowOutput()
         {
             DateTime output = DateTime.Now;
-            TimeSpan ts = output - GarreTec.lastOutput;
-            double milliseconds = ts.TotalMilliseconds;
 
-            if (milliseconds < 500)
+            if ((output - GarreTec.lastOutput).TotalMilliseconds < 500)
             {
                 return false;
             }
