@@ -88,12 +88,12 @@ namespace GarraDor.VeldaVel
                 return;
             }
 
-            FileInfo[] fileInfo = dirInfo.GetFiles(mask, recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            FileInfo[] files = dirInfo.GetFiles(mask, recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
 
             List<string> errorOutput = new List<string>();
             string output = copy ? " copied to " : " renamed to ";
 
-            foreach (FileInfo info in fileInfo)
+            foreach (FileInfo info in files)
             {
                 // The -m switch picks LastWriteTime; otherwise CreationTime is used, both in local
                 // time.
